@@ -82,9 +82,9 @@ namespace TPSShooter
                 g.SetActive(false);
             }
 
-            UpdateWeapon();
-
             prefsStateSaver = new PrefsStateSaver();
+
+            UpdateWeapon();
 
             // The purchase flag is stored as text, so compare it case-insensitively; unlock is
             // re-applied on each start.

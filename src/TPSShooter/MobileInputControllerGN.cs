@@ -20,7 +20,10 @@ namespace TPSShooter
             _playerBehaviour = GameObject.FindWithTag("Player").GetComponent<PlayerBehaviour>();
             if (GameObject.FindWithTag("GameManager"))
             {
-                GameObject.FindWithTag("GameManager").GetComponent<GameManager>();
+                GameManager gameManager = GameObject.FindWithTag("GameManager").GetComponent<GameManager>();
+                gameManager.OnGameStoppedEvent += OnGameStopped;
+                gameManager.OnGameResumedEvent += OnGameResumed;
+                gameManager.OnGameFinishedEvent += OnGameFinished;
             }
             else
             {

@@ -1,0 +1,10 @@
+namespace TPSShooter
+{
+    public enum CollectableType
+    {
+        Health,
+        Ammo,
+        Grenade,
+        LargeAmmo
+    }
+}
