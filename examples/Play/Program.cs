@@ -25,6 +25,7 @@ public static class Program
             else if (args[i] == "--seed") seed = int.Parse(args[++i]);
         }
         Scenes.Start(data, seed);
+        EngineHost.LoadScene("Home");
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
         {

@@ -11,7 +11,7 @@ public static class Scenes
 {
     public static bool Touch;
 
-    /// <summary>A fresh engine on the data folder with both scenes registered, the home scene loaded.</summary>
+    /// <summary>A fresh engine on the data folder with both scenes registered.</summary>
     public static void Start(string dataPath, int seed)
     {
         EngineHost.Reset(dataPath);
@@ -21,7 +21,6 @@ public static class Scenes
         EngineHost.SetLayerName(10, "EnemyDamagable");
         EngineHost.RegisterScene("Home", 0, HomeScene.Build);
         EngineHost.RegisterScene("NewLevelScene", 1, LevelScene.Build);
-        EngineHost.LoadScene("Home");
     }
 
     /// <summary>The "plug" and "bgm" objects, made with the first scene and kept across scenes.</summary>
