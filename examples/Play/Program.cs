@@ -61,7 +61,7 @@ public static class Program
                 Key(p[1], p.Length > 2 ? Num(p[2]) : 0f);
                 break;
             case "axis":
-                EngineHost.SetAxis(p[1], Num(p[2]));
+                EngineHost.SetAxis(string.Join(" ", p.Skip(1).Take(p.Length - 2)), Num(p[p.Length - 1]));
                 break;
             case "online":
                 EngineHost.SetOnline(p[1] == "on");

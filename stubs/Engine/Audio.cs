@@ -30,7 +30,11 @@ namespace UnityEngine
         }
 
         public void Stop() => _playing = false;
-        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip)
+        {
+            _playing = true;
+            _end = EngineHost._unscaled + clip.length;
+        }
     }
 
     public class AudioListener : Behaviour

@@ -99,7 +99,7 @@ namespace UnityEngine
         static float Deg(float rad)
         {
             float d = rad * Mathf.Rad2Deg % 360;
-            if (d < 0) d += 360;
+            d = d < 0 ? d + 360 : d + 0f;
             return d >= 360 ? 0 : d;
         }
 

@@ -24,6 +24,7 @@ public abstract class Game : IDisposable
     protected void Start(bool touch = false, bool online = true)
     {
         Scenes.Touch = touch;
+        TPSShooter.SaveLoad.WeaponIndex = -1;
         EngineHost.LogSink = Log.Add;
         Scenes.Start(DataPath, 1);
         EngineHost.SetOnline(online);

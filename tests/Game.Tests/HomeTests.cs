@@ -12,7 +12,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>The home scene's jobs (H1 to H15) and the rules they rest on.</summary>
-public partial class HomeTests : Game
+public partial class HomeTests : LevelGame
 {
     readonly PrefsStateSaver _save = new PrefsStateSaver();
 
@@ -73,6 +73,11 @@ public partial class HomeTests : Game
         Assert.Equal((0.3f, 1f), (home.volumeSlider.value, home.sensSlider.value));
         Assert.Equal(0.3f, AudioListener.volume);
         Assert.Equal(40f, PlayerPrefs.GetFloat("sens"));
+
+        // In the level the look input is scaled by it: 40 doubles the default 20.
+        Land();
+        Do("axis Mouse X 1", "wait 0.02");
+        Assert.Equal(2f, Find<DesktopInputController>().HorizontalRotationVar);
     }
 
     [Fact]
