@@ -77,13 +77,16 @@ public static class Program
         return true;
     }
 
-    /// <summary>Calls a public method of the active component of that type, as a UI control would, then runs a frame.</summary>
+    /// <summary>
+    /// Calls a public method of the active component of that type, as a UI control would, then
+    /// runs a frame; typing into an input field is `click InputField.set_text TEXT`.
+    /// </summary>
     public static void Click(string target, string arg)
     {
         int dot = target.LastIndexOf('.');
         string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
-        MonoBehaviour c = EngineHost.AllObjects().Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.GetComponents<MonoBehaviour>())
+        Behaviour c = EngineHost.AllObjects().Where(g => g.activeInHierarchy)
+            .SelectMany(g => g.GetComponents<Behaviour>())
             .FirstOrDefault(b => b.enabled && b.GetType().Name == typeName);
         if (c == null) throw new ArgumentException("no active " + typeName);
         MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)

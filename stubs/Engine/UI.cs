@@ -8,7 +8,7 @@ namespace UnityEngine.UI
 
     public class InputField : Behaviour
     {
-        public string text = "";
+        public string text { get; set; } = "";
     }
 
     public class Slider : Behaviour
