@@ -287,7 +287,7 @@ public class HelicopterEnemyBehaviour : MonoBehaviour
     {
         _visionSettings.visionPosition.LookAt(_playerGameObject.transform.position + new Vector3(0, 1, 0));
         if (Physics.Raycast(_visionSettings.visionPosition.position,
-            _visionSettings.visionPosition.forward, out RaycastHit hit, (int)_visionSettings.visionLayers))
+            _visionSettings.visionPosition.forward, out RaycastHit hit, Mathf.Infinity, (int)_visionSettings.visionLayers))
         {
             if (hit.collider.gameObject.tag == _playerGameObject.tag || (hit.collider.gameObject.CompareTag("Car") 
                 && _playerBehaviour.IsDrivingCar))
