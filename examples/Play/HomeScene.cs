@@ -73,7 +73,7 @@ public static class HomeScene
         preview.lockedImageObj = Ui("Image_Locked", guns.transform);
         preview.gunCoinsObj = gunCoins;
         preview.unlockGunsBtnObj = Ui("Button_UnlockAllGuns", guns.transform);
-        preview.coinsText = Label("Text_GunPanelCoins", guns.transform, "0");
+        preview.coinsText = coins;
         preview.Set("_click", Sound(preview.gameObject, "click"))
             .Set("_weaponsGameObjects", models)
             .Set("gunData", gunData)

@@ -104,7 +104,7 @@ public static class LevelScene
         GameObject playerParent = Obj("PlayerParent", null, new Vector3(-90, 0, 90));
         GameObject player = Obj("Player", playerParent.transform, "Player", PlayerLayer);
         Animator animator = player.AddComponent<Animator>();
-        Walker(animator, 4, 3);
+        Walker(animator, 4, 3, "Died");
         animator.AddEvent("IsGrounded", false, 0, "StartJumping");
         animator.AddEvent("IsGrounded", true, 0, "FinishedJumping");
         animator.AddEvent("IsGrounded", true, 0, "LandSound");
@@ -267,7 +267,7 @@ public static class LevelScene
             new Vector3(6, 0.5f, -7), new Vector3(-8, 0.5f, -7));
         level.explosiveBarrelPrefab = Explosive("Barrel", new Vector3(0.8f, 1.2f, 0.8f));
         level.explosiveBoxPrefab = Explosive("Box", Vector3.one);
-        level.explosiveSpawnParent = Points("ExplosiveSpawns", new Vector3(8, 0.6f, 3), new Vector3(-9, 0.6f, -3), new Vector3(10, 0.6f, -10));
+        level.explosiveSpawnParent = Points("ExplosiveSpawns", new Vector3(8, 0.6f, 3), new Vector3(-14, 0.6f, -11), new Vector3(16, 0.6f, -12));
         level.enemySpawnParent = Points("EnemySpawns", EnemySpawns);
         level.playerUI = playerUI;
         level.controlsUI = controls;
@@ -318,7 +318,7 @@ public static class LevelScene
         GameObject enemy = EngineHost.Prefab("Soldier");
         enemy.tag = "Enemy";
         enemy.layer = EnemyBase;
-        Walker(enemy.AddComponent<Animator>(), 3, 2);
+        Walker(enemy.AddComponent<Animator>(), 3, 2, "Die");
         Controller(enemy);
         CapsuleCollider capsule = enemy.AddComponent<CapsuleCollider>();
         capsule.center = Vector3.up;
@@ -452,9 +452,10 @@ public static class LevelScene
         return effect;
     }
 
-    /// <summary>What the walking animations give: root motion along the local axes.</summary>
-    static void Walker(Animator animator, float forward, float strafe)
+    /// <summary>What the walking animations give: root motion along the local axes, none from death until Continue.</summary>
+    static void Walker(Animator animator, float forward, float strafe, string death)
     {
+        animator.SetStillState(death, "Continue");
         animator.AddRootMotion("Forward", new Vector3(0, 0, forward));
         animator.AddRootMotion("Strafe", new Vector3(strafe, 0, 0));
     }

@@ -113,6 +113,7 @@ public static class Program
         foreach (GameObject g in EngineHost.AllObjects())
         {
             if (!g.activeInHierarchy || g.GetComponent<RectTransform>() == null) continue;
+            if (g.GetComponent<Image>() != null && !g.GetComponent<Image>().enabled) continue;
             string value = g.GetComponent<Text>() != null ? " \"" + g.GetComponent<Text>().text + "\""
                 : g.GetComponent<InputField>() != null ? " [" + g.GetComponent<InputField>().text + "]"
                 : g.GetComponent<Slider>() != null ? " = " + g.GetComponent<Slider>().value.ToString(CultureInfo.InvariantCulture)

@@ -15,6 +15,8 @@ namespace UnityEngine
         [SerializeField] List<RootMotion> _rootMotion = new List<RootMotion>();
         [SerializeField] List<ClipEvent> _events = new List<ClipEvent>();
         [SerializeField] bool _runsIK;
+        [SerializeField] string _stillOn, _stillOff;
+        bool _still;
         readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
         readonly List<(double due, string method)> _pending = new List<(double, string)>();
@@ -22,9 +24,16 @@ namespace UnityEngine
         readonly Quaternion[] _ikRotations = new Quaternion[4];
         readonly float[] _ikPositionWeights = new float[4], _ikRotationWeights = new float[4];
 
-        public bool RunsIK { get { return _runsIK; } set { _runsIK = value; } }
+        public bool RunsIK { set { _runsIK = value; } }
 
         public void AddRootMotion(string floatParameter, Vector3 localVelocity) => _rootMotion.Add(new RootMotion { parameter = floatParameter, velocity = localVelocity });
+
+        /// <summary>A state without root motion, entered on one trigger and left on the other.</summary>
+        public void SetStillState(string enter, string leave)
+        {
+            _stillOn = enter;
+            _stillOff = leave;
+        }
 
         public void AddEvent(string parameter, bool value, float delay, string method)
             => _events.Add(new ClipEvent { parameter = parameter, value = value, delay = delay, method = method });
@@ -43,6 +52,8 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             _bools[name] = true;
+            if (name == _stillOn) _still = true;
+            if (name == _stillOff) _still = false;
             Fire(name, true);
         }
 
@@ -63,7 +74,7 @@ namespace UnityEngine
             Vector3 v = Vector3.zero;
             foreach (var m in _rootMotion) v += m.velocity * GetFloat(m.parameter);
             Vector3 delta = transform.rotation * v * Time.deltaTime;
-            if (delta != Vector3.zero)
+            if (delta != Vector3.zero && !_still)
             {
                 var cc = GetComponent<CharacterController>();
                 if (cc != null && cc.enabled) cc.Move(delta);
@@ -81,5 +92,5 @@ namespace UnityEngine
         }
     }
 
-    public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+    public enum AvatarIKGoal { LeftHand }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public float pitch = 1;
         public bool loop;
         bool _playing;
         double _end;

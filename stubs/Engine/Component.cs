@@ -14,7 +14,7 @@ namespace UnityEngine
         public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
         public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
 
         internal virtual void Kill()
         {
@@ -33,8 +33,6 @@ namespace UnityEngine
             get { return _enabled; }
             set { if (_enabled != value) { _enabled = value; UpdateState(); } }
         }
-
-        public bool isActiveAndEnabled => _onEnabled;
 
         /// <summary>Awake once the object is active, then OnEnable/OnDisable as active-and-enabled changes.</summary>
         internal void UpdateState()
@@ -72,7 +70,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
         public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, 0);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => EngineHost.CancelInvoke(this, methodName);
         public static void print(object message) => Debug.Log(message);
     }

@@ -76,7 +76,7 @@ namespace UnityEngine
             var scene = _scenes[name];
             foreach (var go in _objects.ToArray())
                 if (!go._destroyed && go.transform._parent == null && !go._ddol && !go._prefab) go.Kill();
-            _active = new Scene(name, scene.index);
+            _active = new Scene(scene.index);
             _hold++;
             try { scene.build(); }
             finally { _hold--; }
@@ -200,7 +200,7 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             foreach (var i in _invokes)
-                if (i.owner == owner && (method == null || i.method == method)) i.done = true;
+                if (i.owner == owner && i.method == method) i.done = true;
         }
 
         static void RunInvokes()

@@ -10,8 +10,6 @@ namespace UnityEngine
         internal bool _activeSelf = true, _prefab, _ddol;
         readonly Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -68,19 +66,19 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
-            Collect(this, list, includeInactive);
+            Collect(this, list);
             return list.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> list, bool includeInactive)
+        static void Collect<T>(GameObject go, List<T> list)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!go.activeInHierarchy) return;
             foreach (var c in go._components)
                 if (c is T t && !c._destroyed) list.Add(t);
-            foreach (var child in go._transform._children) Collect(child.gameObject, list, includeInactive);
+            foreach (var child in go._transform._children) Collect(child.gameObject, list);
         }
 
         public static GameObject FindWithTag(string tag)

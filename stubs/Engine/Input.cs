@@ -12,10 +12,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => _now.Contains(key);
         public static bool GetKeyDown(KeyCode key) => _now.Contains(key) && !_before.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !_now.Contains(key) && _before.Contains(key);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         public static float GetAxis(string axisName)
         {

@@ -10,7 +10,7 @@ namespace UnityEngine.AI
         bool _hasDestination;
 
         public bool isStopped { get; set; }
-        public Vector3 destination { get { return _hasDestination ? _destination : transform.position; } set { SetDestination(value); } }
+        public Vector3 destination => _hasDestination ? _destination : transform.position;
         public Vector3 steeringTarget => destination;
         public float remainingDistance => _hasDestination ? Vector3.Distance(transform.position, _destination) : 0;
 

@@ -106,7 +106,6 @@ namespace UnityEngine
     {
         public bool isKinematic;
         public float mass = 1;
-        public bool useGravity = true;
         public Vector3 velocity { get; set; }
 
         public void MovePosition(Vector3 position) => transform.position = position;
@@ -120,7 +119,7 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            if (useGravity) velocity += new Vector3(0, -9.81f * dt, 0);
+            velocity += new Vector3(0, -9.81f * dt, 0);
             Vector3 move = velocity * dt;
             transform.position += move;
             float bottom = float.PositiveInfinity, minX = bottom, minZ = bottom, maxX = -bottom, maxZ = -bottom, best = -bottom;
@@ -152,7 +151,6 @@ namespace UnityEngine
     {
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
 
         internal Collision(Collider other) { collider = other; }
     }
@@ -164,16 +162,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Transform transform => collider == null ? null : collider.transform;
-
-        public Rigidbody rigidbody
-        {
-            get
-            {
-                for (var t = transform; t != null; t = t._parent)
-                    if (t.GetComponent<Rigidbody>() is Rigidbody r) return r;
-                return null;
-            }
-        }
     }
 
     public static class Physics
@@ -359,15 +347,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
         public static string LayerToName(int layer) => _names[layer] ?? "";
-        public static int NameToLayer(string layerName) => Array.IndexOf(_names, layerName);
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames)
-                if (NameToLayer(n) >= 0) mask |= 1 << NameToLayer(n);
-            return mask;
-        }
 
         internal static void SetName(int layer, string name) => _names[layer] = name;
 

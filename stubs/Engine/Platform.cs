@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -29,11 +28,9 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => _store.ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => _store.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => _store.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => _store.ints.ContainsKey(key) || _store.floats.ContainsKey(key) || _store.strings.ContainsKey(key);
         public static void SetInt(string key, int value) { Remove(key); _store.ints[key] = value; Save(); }
         public static void SetFloat(string key, float value) { Remove(key); _store.floats[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); _store.strings[key] = value; Save(); }
-        public static void DeleteKey(string key) { Remove(key); Save(); }
         public static void DeleteAll() { _store = new Store(); Save(); }
 
         static void Remove(string key)
@@ -46,10 +43,7 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
-            => obj == null ? "" : ToNode(obj, obj.GetType()).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
+        public static string ToJson(object obj) => obj == null ? "" : ToNode(obj, obj.GetType()).ToJsonString();
 
         public static T FromJson<T>(string json) => (T)FromNode(JsonNode.Parse(json), typeof(T));
 
@@ -109,9 +103,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -142,11 +136,10 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => EngineHost.LogSink(message == null ? "Null" : message.ToString());
-        public static void LogWarning(object message) => EngineHost.LogSink("WARNING: " + message);
         public static void LogError(object message) => EngineHost.LogSink("ERROR: " + message);
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {
@@ -164,11 +157,7 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute
-    {
-        public SpaceAttribute() { }
-        public SpaceAttribute(float height) { }
-    }
+    public class SpaceAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute
@@ -180,7 +169,6 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public RequireComponent(Type requiredComponent) { }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { }
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]

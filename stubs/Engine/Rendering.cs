@@ -40,10 +40,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] bool _enabled = true;
         public Material material;
-
-        public bool enabled { get { return _enabled; } set { _enabled = value; } }
     }
 
     public class ParticleSystem : Component

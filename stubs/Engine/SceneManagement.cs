@@ -3,13 +3,11 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        internal Scene(string name, int buildIndex)
+        internal Scene(int buildIndex)
         {
-            this.name = name;
             this.buildIndex = buildIndex;
         }
 
-        public string name { get; }
         public int buildIndex { get; }
     }
 

@@ -8,7 +8,5 @@ namespace UnityEngine
         public static float unscaledDeltaTime => 0.02f;
         public static float fixedDeltaTime => 0.02f;
         public static float time => (float)EngineHost._time;
-        public static float unscaledTime => (float)EngineHost._unscaled;
-        public static int frameCount => EngineHost._frame;
     }
 }

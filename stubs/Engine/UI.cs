@@ -13,13 +13,11 @@ namespace UnityEngine.UI
 
     public class Slider : Behaviour
     {
-        [SerializeField] float _minValue;
         [SerializeField] float _maxValue = 1;
         [SerializeField] float _value;
 
-        public float minValue { get { return _minValue; } set { _minValue = value; this.value = _value; } }
         public float maxValue { get { return _maxValue; } set { _maxValue = value; this.value = _value; } }
-        public float value { get { return _value; } set { _value = Mathf.Clamp(value, _minValue, _maxValue); } }
+        public float value { get { return _value; } set { _value = Mathf.Clamp(value, 0, _maxValue); } }
     }
 
     public class Image : Behaviour

@@ -100,7 +100,7 @@ public partial class HomeTests : LevelGame
         Do("click HomeManager.WatchVideoForCoins", "click HomeManager.WatchVideoForCoins", "click ChooseWeaponPreview.BuyGun");
         Assert.True(Find<ChooseWeaponPreview>().IsGunUnlocked("1"));
         Assert.Equal(0, _save.GetPrefsTotalCoins());
-        Assert.Equal("0", TextOf("Text_GunPanelCoins"));
+        Assert.Equal("0", TextOf("Text_Coins"));
         Assert.False(Active("Image_Locked"));
         Assert.Equal("Play Games: saved 1;$$0", Log.Last(l => l.StartsWith("Play Games: saved")));
 

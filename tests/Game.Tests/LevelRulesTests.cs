@@ -117,13 +117,18 @@ public class LevelRulesTests : LevelGame
     public void ContinueBringsThePlayerBack()
     {
         Land();
-        for (int i = 0; i < 3000 && Player.IsAlive; i++) EngineHost.Frame();
+        Aim(Attacker.transform.position);
+        for (int i = 0; i < 3000 && Health > 5; i++) EngineHost.Frame();
+        Hold(KeyCode.W, () => Player.IsAlive);
+        Vector3 position = Player.transform.position;
+        Do("wait 1");
+        Assert.Equal(position, Player.transform.position);
         Assert.True(Active("PanelGameOver") && !Active("PlayerUI") && !Active("Controls"));
         Assert.False(Level.myInputController.IsVariablesUpdating);
         Do("click LevelEndUI.Continue");
         Assert.True(Player.IsAlive && Active("PlayerUI") && Active("Controls") && !Active("PanelGameOver"));
         Assert.Equal(100, Health);
-        Vector3 position = Player.transform.position;
+        position = Player.transform.position;
         Do("key W 1");
         Assert.True(Vector3.Distance(position, Player.transform.position) > 2);
     }

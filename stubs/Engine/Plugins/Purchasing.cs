@@ -6,8 +6,8 @@ using System.Globalization;
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { NonConsumable }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { }
     public enum PurchaseFailureReason { PaymentDeclined }
 
     public interface IExtensionProvider { }
