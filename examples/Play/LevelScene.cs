@@ -366,7 +366,9 @@ public static class LevelScene
             .Set("_weaponSettings", new EnemyBehaviour.EnemyWeaponSettings { weapon = Gun(helicopter, new Vector3(0, -2, 2), bullet), timeBeforeShot = 0.3f })
             .Set("_bloodEffect", Obj("Sparks", helicopter.transform).AddComponent<ParticleSystem>())
             .Set("_flamesEffect", Obj("Flames", helicopter.transform).AddComponent<ParticleSystem>());
-        helicopter.AddComponent<HelicopterGN>().Set("_motorSound", Loop(helicopter, "motor"));
+        AudioSource motor = Loop(helicopter, "motor");
+        motor.playOnAwake = true;
+        helicopter.AddComponent<HelicopterGN>().Set("_motorSound", motor);
         Zone<HelicopterDamagable>(helicopter, "Body", Vector3.zero, new Vector3(3, 3, 8), 1, "HelicopterDamagable");
         Zone<HelicopterDamagable>(helicopter, "RotorHub", new Vector3(0, 2, 0), new Vector3(1, 1, 1), 2, "HelicopterDamagable");
         return helicopter;

@@ -17,6 +17,7 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
+        public bool playOnAwake;
         bool _playing;
         double _end;
 

@@ -50,6 +50,7 @@ namespace UnityEngine
             {
                 _onEnabled = want;
                 EngineHost.Call(this, want ? "OnEnable" : "OnDisable");
+                if (want && this is AudioSource audio && audio.playOnAwake) audio.Play();
             }
             if (!go.activeInHierarchy && this is MonoBehaviour mb) EngineHost.StopCoroutines(mb);
         }
