@@ -223,7 +223,7 @@ public partial class HomeTests : LevelGame
                 server.StandardOutput.ReadLine();
                 Environment.SetEnvironmentVariable("GAME_BACKEND_URL", "http://127.0.0.1:" + port);
                 Start();
-                WaitFor(() => PlayerPrefs.GetString("PREFS_AD_DATA", "") != "");
+                Do("wait 0.1");
                 Assert.Contains("\"response_code\":\"10050\"", PlayerPrefs.GetString("PREFS_AD_DATA"));
                 Assert.False(Active("PanelAd"));
 
@@ -245,7 +245,8 @@ public partial class HomeTests : LevelGame
         // A failed request marks the client offline: no ad panel.
         Environment.SetEnvironmentVariable("GAME_BACKEND_URL", "http://127.0.0.1:" + port);
         Start();
-        WaitFor(() => !Find<ClientManager>().IsInternetConnected());
+        Do("wait 0.1");
+        Assert.False(Find<ClientManager>().IsInternetConnected());
         Environment.SetEnvironmentVariable("GAME_BACKEND_URL", null);
     }
 
@@ -330,15 +331,5 @@ public partial class HomeTests : LevelGame
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         return port;
-    }
-
-    static void WaitFor(Func<bool> condition)
-    {
-        for (int i = 0; i < 250 && !condition(); i++)
-        {
-            System.Threading.Thread.Sleep(20);
-            EngineHost.Frame();
-        }
-        Assert.True(condition());
     }
 }

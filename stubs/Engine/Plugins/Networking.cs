@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.Networking's UnityWebRequest: sends for real with HttpClient in the
-// background; when GAME_BACKEND_URL is set, to that address + the original path instead.
+// background; when GAME_BACKEND_URL is set, to that address + the original path instead. Frames
+// run faster than real time here, so the first poll of isDone waits for the answer (5 s at most).
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -23,14 +24,14 @@ namespace UnityEngine.Networking
     {
         internal Task task;
 
-        public bool isDone { get { return task.IsCompleted; } }
+        public bool isDone { get { return task.Wait(TimeSpan.FromSeconds(5)); } }
     }
 
     public class UnityWebRequest
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
-        private static readonly HttpClient Client = new HttpClient();
+        private static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         private readonly string _url;
         private readonly string _method;
         private readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
