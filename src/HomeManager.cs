@@ -387,7 +387,7 @@ public class HomeManager : MonoBehaviour
             {
                 CloseExitPanel();
             }
-            else if (PanelHome.activeSelf && !PanelGuns.activeSelf && !PanelLevels.activeSelf && !PanelLoading.activeSelf && !PanelSettings.activeSelf)
+            else if (PanelHome.activeSelf && !PanelGuns.activeSelf && !PanelLevels.activeSelf && !PanelLoading.activeSelf && !PanelSettings.activeSelf && !PanelCredits.activeSelf)
             {
                 OpenExitPanel();
             }

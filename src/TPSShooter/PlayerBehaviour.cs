@@ -1031,7 +1031,7 @@ namespace TPSShooter
             // _currentUnlockedGunIndex is not updated by ChangeWeaponAction, so direct selection
             // can leave it pointing at a different weapon.
             int _indexOfUnlockedGuns = _currentUnlockedGunIndex + 1;
-            if (_indexOfUnlockedGuns < unlockedGunsInt.Length)
+            if (_indexOfUnlockedGuns < unlockedGunsInt.Length && !_isReloading)
             {
                 _currentUnlockedGunIndex += 1;
                 ChangeWeapon(unlockedGunsInt[_indexOfUnlockedGuns]);
@@ -1040,7 +1040,7 @@ namespace TPSShooter
         public void ChangePrevWeapon()
         {
             int _indexOfUnlockedGuns = _currentUnlockedGunIndex - 1;
-            if (_indexOfUnlockedGuns >= 0)
+            if (_indexOfUnlockedGuns >= 0 && !_isReloading)
             {
                 _currentUnlockedGunIndex -= 1;
                 ChangeWeapon(unlockedGunsInt[_indexOfUnlockedGuns]);

@@ -11,7 +11,10 @@ namespace TPSShooter
             // -1 means nothing was saved, so the player keeps its default weapon.
             int index = SaveLoad.WeaponIndex;
             if (index != -1)
+            {
+                playerBehaviour.CurrentWeaponBehaviour.gameObject.SetActive(false);
                 playerBehaviour.SetCurrentWeapon(index);
+            }
         }
     }
 }

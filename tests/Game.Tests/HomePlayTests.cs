@@ -38,6 +38,7 @@ public partial class HomeTests
         Do("wait 0.1");
         PlayerBehaviour player = Find<PlayerBehaviour>();
         Assert.Same(player.WeaponSettings.AllWeapons[3], player.WeaponSettings.CurrentWeapon);
+        Assert.False(Active("Pistol"));
         SaveLoad.WeaponIndex = -1;
     }
 }

@@ -56,6 +56,8 @@ public partial class HomeTests : LevelGame
         }
         Do("click HomeManager.OpenSettingsPanel", "key Escape");
         Assert.False(Active("PanelSettings"));
+        Do("click HomeManager.OpenCreditsPanel", "key Escape");
+        Assert.False(Active("PanelCredits") || Active("PanelExit"));
 
         Do("click HomeManager.QuitGame");
         Assert.True(EngineHost.QuitRequested);
