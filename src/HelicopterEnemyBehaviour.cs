@@ -111,7 +111,7 @@ public class HelicopterEnemyBehaviour : MonoBehaviour
     public Vector3 HelicopterNewSpawnDestination(int oldSpawnIndex)
     {
         int newSpawnindex = UnityEngine.Random.Range(0, this.helicopterSpawns.Count);
-        while (newSpawnindex == oldSpawnIndex)
+        while (newSpawnindex == oldSpawnIndex && this.helicopterSpawns.Count > 1)
         {
             newSpawnindex = UnityEngine.Random.Range(0, this.helicopterSpawns.Count);
         }

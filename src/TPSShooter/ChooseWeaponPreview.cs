@@ -171,7 +171,8 @@ namespace TPSShooter
 
         public void ShowWeapon(int id)
         {
-            _weaponsGameObjects[id - 1].SetActive(false);
+            _weaponsGameObjects[_currentWeaponIndex].SetActive(false);
+            _currentWeaponIndex = id - 1;
 
             UpdateWeapon();
         }

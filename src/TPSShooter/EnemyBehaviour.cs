@@ -346,7 +346,7 @@ namespace TPSShooter
                                     {
                                         // Mechs are moved by the agent, so it is stopped and the
                                         // movement sound silenced while attacking; Search and
-                                        // Chase restart both.
+                                        // Chase restart both, Patrol the agent.
                                         _navmeshAgent.isStopped = true;
                                         if (enemyAudioSource.isPlaying)
                                         {
@@ -531,6 +531,8 @@ namespace TPSShooter
             if (_patrollingSettings.waypoints.Length == 0) return; //no waypoints to patrol
 
             _strafe = 0;
+            // A mech stopped while attacking walks again.
+            if (isMech) _navmeshAgent.isStopped = false;
             _navmeshAgent.SetDestination(_patrollingSettings.waypoints[_waypointIndex].destination.position);
             LookAtPosition(_navmeshAgent.steeringTarget);
 

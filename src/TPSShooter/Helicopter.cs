@@ -49,7 +49,7 @@ namespace TPSShooter
             }
             else
             {
-                if (Mathf.Abs(transform.eulerAngles.y - _rotationY) > 180)
+                if (Mathf.Repeat(transform.eulerAngles.y - _rotationY, 360) > 180)
                 {
                     _startPoint = transform.position;
                     canGoForward = true;

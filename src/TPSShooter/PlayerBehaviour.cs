@@ -586,8 +586,8 @@ namespace TPSShooter
         /// </summary>
         private void LateUpdate()
         {
-            // Aiming is recomputed every frame from the other states. Values set elsewhere, such
-            // as in ContinuePlayer or GetInCar, only last until the next LateUpdate.
+            // Aiming is recomputed every frame from the other states, so values set elsewhere,
+            // such as in ContinuePlayer, only last until the next LateUpdate.
             _isAiming = CanAim();
             _animator.SetBool(_animationsParameters.AimingBool, _isAiming);
             if (_isAiming)
@@ -1018,6 +1018,10 @@ namespace TPSShooter
                 if (_currentWeaponIndex != weaponIndex && weaponIndex < _weaponSettings.AllWeapons.Length && weaponIndex >= 0)
                 {
                     ChangeWeapon(weaponIndex);
+                    // Next/previous go on from the chosen weapon's place in the unlocked list; a
+                    // locked weapon leaves the place as it was.
+                    int unlockedPosition = Array.LastIndexOf(unlockedGunsInt, weaponIndex);
+                    if (unlockedPosition >= 0) _currentUnlockedGunIndex = unlockedPosition;
                 }
             }
         }
@@ -1028,8 +1032,6 @@ namespace TPSShooter
         /// </summary>
         public void ChangeNextWeapon()
         {
-            // _currentUnlockedGunIndex is not updated by ChangeWeaponAction, so direct selection
-            // can leave it pointing at a different weapon.
             int _indexOfUnlockedGuns = _currentUnlockedGunIndex + 1;
             if (_indexOfUnlockedGuns < unlockedGunsInt.Length && !_isReloading)
             {
@@ -1141,7 +1143,7 @@ namespace TPSShooter
         /// <returns>True if the player can aim.</returns>
         private bool CanAim()
         {
-            if (_isReloading || _isThrowingGrenade || _isRunning || isSwimming)
+            if (!_isAlive || _isDrivingCar || _isReloading || _isThrowingGrenade || _isRunning || isSwimming)
             {
                 return false;
             }
@@ -1363,9 +1365,8 @@ namespace TPSShooter
             float spherecastRadius = _characterController.radius;
             float spherecastProjection = _characterController.height /2;
 
-            // No layer mask is passed, so any collider counts as ground, GroundLayers is not
-            // consulted, and the player's own colliders can be hit.
-            if (Physics.SphereCast(spherecastOrigin, spherecastRadius, direction, out ray, spherecastProjection))
+            // Only colliders on GroundLayers count as ground.
+            if (Physics.SphereCast(spherecastOrigin, spherecastRadius, direction, out ray, spherecastProjection, _movementSettings.GroundLayers))
             {
                 // A hit tagged "Sea" starts swimming and still counts as grounded. The swim sound
                 // plays only while forward input is positive.

@@ -146,7 +146,7 @@ namespace TPSShooter
             transform.position = new Vector3(currentVechicleBehaviour.PlayerStand.position.x,
                 currentVechicleBehaviour.PlayerStand.position.y + 1.5f, currentVechicleBehaviour.PlayerStand.position.z);
             transform.rotation = Quaternion.Euler(0,
-                currentVechicleBehaviour.PlayerStand.rotation.y, 0);
+                currentVechicleBehaviour.PlayerStand.eulerAngles.y, 0);
 
             if (_hideSkinWhileDriving)
             {

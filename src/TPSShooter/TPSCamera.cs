@@ -236,6 +236,7 @@ namespace TPSShooter
                 _carNewX = _carTransform.eulerAngles.y;
                 _carNewY = _carCameraSettings.NormalCarPitch;
                 _carInputNotTouched = true;
+                _lastCarRotation = _carTransform.eulerAngles.y;
             }
             else
             {
@@ -377,7 +378,7 @@ namespace TPSShooter
         /// </summary>
         IEnumerator ShakeBack()
         {
-            while (Mathf.Abs(_cameraTransform.localEulerAngles.z - _cameraLocalRotationZ) >= 0.005f)
+            while (Mathf.Abs(Mathf.DeltaAngle(_cameraTransform.localEulerAngles.z, _cameraLocalRotationZ)) >= 0.005f)
             {
                 _cameraTransform.localRotation = Quaternion.Lerp(_cameraTransform.localRotation,
                     Quaternion.Euler(_cameraTransform.localEulerAngles.x, _cameraTransform.localEulerAngles.y,
@@ -416,6 +417,7 @@ namespace TPSShooter
 
             while (Vector3.Distance(_cameraContainer.transform.localPosition, cameraAimingLocalPosition) > 0.01f)
             {
+                if (!_isScopeActivated) yield break;
                 _cameraContainer.transform.localPosition = Vector3.Lerp(
                     _cameraContainer.transform.localPosition, cameraAimingLocalPosition, Time.deltaTime * 20);
                 yield return null;

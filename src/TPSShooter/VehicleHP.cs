@@ -91,7 +91,7 @@ namespace TPSShooter
 
                 PlayerBehaviour playerBehaviour = FindObjectOfType<PlayerBehaviour>();
 
-                if (playerBehaviour.IsDrivingCar)
+                if (playerBehaviour.IsDrivingCar && GetComponent<Vehicle>().IsPlayerIn)
                 {
                     playerBehaviour.GetComponent<PlayerVehicleAbility>().GetOutCar();
                     // The driver is thrown out first, then loses 25 hp.

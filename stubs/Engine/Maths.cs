@@ -219,6 +219,12 @@ namespace UnityEngine
         public static float Clamp01(float value) => Clamp(value, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0, length);
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360);
+            return delta > 180 ? delta - 360 : delta;
+        }
     }
 
     public static class Random

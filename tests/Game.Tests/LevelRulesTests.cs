@@ -2,6 +2,7 @@ using System.Linq;
 using Altevia.ArmyBattle;
 using TPSShooter;
 using UnityEngine;
+using UnityEngine.AI;
 using Xunit;
 
 /// <summary>The rules the level jobs rest on.</summary>
@@ -103,6 +104,33 @@ public class LevelRulesTests : LevelGame
     }
 
     [Fact]
+    public void OnlyTheDrivenCarThrowsThePlayerOut()
+    {
+        Land(8);
+        VehicleHP[] cars = All<VehicleHP>().OrderBy(c => Flat(c.transform.position - Player.transform.position)).ToArray();
+        WalkTo(cars[0].transform.position, 2.5f);
+        Aim(cars[0].transform.position + Vector3.up);
+        Do("key E");
+        float health = Health;
+        cars[1].DamageCar(cars[1].hP);
+        Assert.True(cars[1].WasExplode && Player.IsDrivingCar);
+        Assert.Equal(health, Health);
+    }
+
+    [Fact]
+    public void AMechWalksAgainOnceThePlayerIsDead()
+    {
+        Land();
+        EnemyBehaviour mech = Attacker.Set("isMech", true);
+        NavMeshAgent agent = mech.GetComponent<NavMeshAgent>();
+        EngineHost.Frame();
+        Assert.True(agent.isStopped);
+        Find<PlayerHP>().ReduceHp(100);
+        EngineHost.Frame();
+        Assert.False(agent.isStopped);
+    }
+
+    [Fact]
     public void CheatWallIsDetectedWithinTenUnits()
     {
         Land();
@@ -123,6 +151,7 @@ public class LevelRulesTests : LevelGame
         Vector3 position = Player.transform.position;
         Do("wait 1");
         Assert.Equal(position, Player.transform.position);
+        Assert.False(Player.GetComponent<Animator>().GetBool("IsAiming"));
         Assert.True(Active("PanelGameOver") && !Active("PlayerUI") && !Active("Controls"));
         Assert.False(Level.myInputController.IsVariablesUpdating);
         Do("click LevelEndUI.Continue");

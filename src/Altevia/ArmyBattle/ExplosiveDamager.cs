@@ -1,5 +1,6 @@
 namespace Altevia.ArmyBattle
 {
+    using System.Collections.Generic;
     using TPSShooter;
     using UnityEngine;
 
@@ -50,10 +51,13 @@ namespace Altevia.ArmyBattle
 
             // Check player or enemy nearby
             Collider[] allObjects = Physics.OverlapSphere(transform.position, _explosionRadius);
-            // OverlapSphere returns colliders, so an object with several colliders in range is hit
-            // once per collider.
+            // OverlapSphere returns colliders, so an object with several colliders in range is
+            // skipped after its first one.
+            HashSet<GameObject> hitObjects = new HashSet<GameObject>();
             foreach (Collider objectCol in allObjects)
             {
+                if (!hitObjects.Add(objectCol.gameObject)) continue;
+
                 if (objectCol.CompareTag("Enemy"))
                 {
                     // Enemies die outright whatever _damage is; only the player takes _damage.
