@@ -68,10 +68,10 @@ public class HelicopterEnemyBehaviour : MonoBehaviour
         if (!LayerMask.LayerToName(gameObject.layer).Equals("EnemyBase")) Debug.LogError("EnemyBahaviour: GameObject has to be layered as EnemyBase.");
     }
 
-    public void SetUpTimes(int delay, int attacktime, int movetime)
+    public void SetUpTimes(int delay, int attackTime, int movetime)
     {
         this.delayTime = delay;
-        this.attackTime = attacktime;
+        this.attackTime = attackTime;
         this.movementSpeed = movetime;
     }
 
@@ -110,13 +110,13 @@ public class HelicopterEnemyBehaviour : MonoBehaviour
 
     public Vector3 HelicopterNewSpawnDestination(int oldSpawnIndex)
     {
-        int newSpawnindex = UnityEngine.Random.Range(0, this.helicopterSpawns.Count);
-        while (newSpawnindex == oldSpawnIndex && this.helicopterSpawns.Count > 1)
+        int newSpawnIndex = UnityEngine.Random.Range(0, this.helicopterSpawns.Count);
+        while (newSpawnIndex == oldSpawnIndex && this.helicopterSpawns.Count > 1)
         {
-            newSpawnindex = UnityEngine.Random.Range(0, this.helicopterSpawns.Count);
+            newSpawnIndex = UnityEngine.Random.Range(0, this.helicopterSpawns.Count);
         }
 
-        return this.helicopterSpawns[newSpawnindex].transform.position;
+        return this.helicopterSpawns[newSpawnIndex].transform.position;
     }
 
     private void HelicopterAttackTimeOver()
@@ -151,7 +151,7 @@ public class HelicopterEnemyBehaviour : MonoBehaviour
             {
                 _previousPlayerPosition = _playerGameObject.transform.position;
                 if (PlayerRayNotice() &&
-                    DistaceToPlayer() < _shootRadius)
+                    DistanceToPlayer() < _shootRadius)
                 {
                     _state = HelicopterState.Attack;
                 }
@@ -165,7 +165,7 @@ public class HelicopterEnemyBehaviour : MonoBehaviour
                 if (PlayerVisionNotice() && PlayerRayNotice())
                 {
                     _previousPlayerPosition = _playerGameObject.transform.position;
-                    if (DistaceToPlayer() < _shootRadius)
+                    if (DistanceToPlayer() < _shootRadius)
                     {
                         _state = HelicopterState.Attack;
                     }
@@ -301,10 +301,10 @@ public class HelicopterEnemyBehaviour : MonoBehaviour
 
     private bool PlayerNoiseNotice()
     {
-        return _shootRadius > DistaceToPlayer();
+        return _shootRadius > DistanceToPlayer();
     }
     
-    private float DistaceToPlayer()
+    private float DistanceToPlayer()
     {
         return Vector3.Distance(transform.position, _playerGameObject.transform.position);
     }

@@ -63,7 +63,7 @@ namespace TPSShooter
                     // Stops all further movement and impact handling; removing the bullet is left
                     // to the subclass.
                     _wasHit = true;
-                    CollisiionImpact(hit);
+                    CollisionImpact(hit);
                 }
                 else
                 {
@@ -93,6 +93,6 @@ namespace TPSShooter
         /// Operations after bullet has collided with another collider.
         /// </summary>
         /// <param name="hit"></param>
-        protected abstract void CollisiionImpact(RaycastHit hit);
+        protected abstract void CollisionImpact(RaycastHit hit);
     }
 }

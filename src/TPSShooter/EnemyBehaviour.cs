@@ -292,7 +292,7 @@ namespace TPSShooter
                     if (PlayerNoiseNotice())
                     {
                         _previousPlayerPosition = _playerGameObject.transform.position;
-                        if (PlayerRayNotice() && DistaceToPlayer() < _shootRadius)
+                        if (PlayerRayNotice() && DistanceToPlayer() < _shootRadius)
                         {
                             _state = EnemyState.Attack;
                         }
@@ -304,7 +304,7 @@ namespace TPSShooter
                     else if (PlayerVisionNotice() && PlayerRayNotice())
                     {
                         _previousPlayerPosition = _playerGameObject.transform.position;
-                        if (DistaceToPlayer() < _shootRadius)
+                        if (DistanceToPlayer() < _shootRadius)
                         {
                             _state = EnemyState.Attack;
                         }
@@ -675,9 +675,9 @@ namespace TPSShooter
         {
             // Strictly less than: a player exactly at the radius is not heard, and a radius of 0
             // disables hearing.
-            return _playerNoiseDetection > DistaceToPlayer() ? true : false;
+            return _playerNoiseDetection > DistanceToPlayer() ? true : false;
         }
-        private float DistaceToPlayer()
+        private float DistanceToPlayer()
         {
             return Vector3.Distance(transform.position, _playerGameObject.transform.position);
         }

@@ -16,7 +16,7 @@ namespace TPSShooter
             }
         }
 
-        protected override void CollisiionImpact(RaycastHit hit)
+        protected override void CollisionImpact(RaycastHit hit)
         {
             // Any hit on something not tagged Player destroys the bullet.
             if (hit.transform.tag.Equals("Player"))
@@ -31,7 +31,7 @@ namespace TPSShooter
                     {
                         // While driving, the bullet's Damage value goes to the current vehicle's
                         // VehicleHP instead of the player.
-                        hit.transform.GetComponent<PlayerVehicleAbility>().CurrentVechicleBehaviour.GetComponent<VehicleHP>().DamageCar(Damage);
+                        hit.transform.GetComponent<PlayerVehicleAbility>().CurrentVehicleBehaviour.GetComponent<VehicleHP>().DamageCar(Damage);
                     }
                 }
 

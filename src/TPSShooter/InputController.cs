@@ -13,7 +13,7 @@ namespace TPSShooter
 
         public bool IsVariablesUpdating { get; set; } = true;
         public string HitObjectTag { get; private set; } = "";
-        public GameObject HitOjbect { get; private set; }
+        public GameObject HitObject { get; private set; }
         public Vector3 PositionWhereToFire { get; private set; }
         public float VerticalMovementVar { get; protected set; }
         public float HorizontalMovementVar { get; protected set; }
@@ -47,7 +47,7 @@ namespace TPSShooter
             IsChangeWeaponPressed = IsGrenadeThrowingStart = IsGrenadeThrow = IsUsePressed = IsGameStoppedPressed = false;
             WeaponIndex = 0;
             HitObjectTag = "";
-            HitOjbect = null;
+            HitObject = null;
             PositionWhereToFire = Vector3.zero;
             if (!IsVariablesUpdating)
             {
@@ -64,7 +64,7 @@ namespace TPSShooter
             if (Physics.Raycast(cameraTransform.position, cameraTransform.forward, out hit, Mathf.Infinity, _layerMask))
             {
                 HitObjectTag = hit.transform.tag;
-                HitOjbect = hit.transform.gameObject;
+                HitObject = hit.transform.gameObject;
                 PositionWhereToFire = hit.point;
             }
         }

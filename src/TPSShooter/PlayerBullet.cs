@@ -46,7 +46,7 @@ namespace TPSShooter
             }
         }
 
-        protected override void CollisiionImpact(RaycastHit hit)
+        protected override void CollisionImpact(RaycastHit hit)
         {
             if (hit.transform.GetComponent<Rigidbody>())
             {

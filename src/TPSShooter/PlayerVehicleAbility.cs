@@ -15,7 +15,7 @@ namespace TPSShooter
         private bool _isDrivingCar;
         private bool _carDetected;
         private float minCarDistance = 3;
-        private Vehicle currentVechicleBehaviour;
+        private Vehicle currentVehicleBehaviour;
 
         public delegate void OnPlayerGetInCar();
         public event OnPlayerGetInCar OnPlayerGetInCarEvent;
@@ -83,7 +83,7 @@ namespace TPSShooter
         /// <summary>
         /// Still holds the last vehicle after getting out, because GetOutCar does not clear it.
         /// </summary>
-        public Vehicle CurrentVechicleBehaviour => currentVechicleBehaviour;
+        public Vehicle CurrentVehicleBehaviour => currentVehicleBehaviour;
 
         /// <summary>
         /// A hit object counts when it is tagged "Car", is closer than 3 units, and either has no
@@ -92,10 +92,10 @@ namespace TPSShooter
         private bool CheckNearbyVehicles()
         {
             if (_inputController.HitObjectTag.Equals("Car") &&
-                Vector3.Distance(transform.position, _inputController.HitOjbect.transform.position) < minCarDistance &&
-                (_inputController.HitOjbect.GetComponent<VehicleHP>() &&
-                 !_inputController.HitOjbect.GetComponent<VehicleHP>().WasExplode ||
-                 !_inputController.HitOjbect.GetComponent<VehicleHP>()))
+                Vector3.Distance(transform.position, _inputController.HitObject.transform.position) < minCarDistance &&
+                (_inputController.HitObject.GetComponent<VehicleHP>() &&
+                 !_inputController.HitObject.GetComponent<VehicleHP>().WasExplode ||
+                 !_inputController.HitObject.GetComponent<VehicleHP>()))
             {
                 return true;
             }
@@ -109,7 +109,7 @@ namespace TPSShooter
         /// </summary>
         private void GetInCar()
         {
-            currentVechicleBehaviour = _inputController.HitOjbect.GetComponent<Vehicle>();
+            currentVehicleBehaviour = _inputController.HitObject.GetComponent<Vehicle>();
             _isDrivingCar = true;
             foreach (GameObject ui in _disappearingUI)
             {
@@ -117,8 +117,8 @@ namespace TPSShooter
             }
 
             // Once the player is driving, TPSCamera follows this transform in car mode.
-            _tpsCamera.SetCarTransform(_inputController.HitOjbect.transform);
-            currentVechicleBehaviour.PlayerGetIn();
+            _tpsCamera.SetCarTransform(_inputController.HitObject.transform);
+            currentVehicleBehaviour.PlayerGetIn();
 
             if (_hideSkinWhileDriving)
             {
@@ -135,7 +135,7 @@ namespace TPSShooter
         /// </summary>
         public void GetOutCar()
         {
-            currentVechicleBehaviour.PlayerGetOut();
+            currentVehicleBehaviour.PlayerGetOut();
             _isDrivingCar = false;
             foreach (GameObject ui in _disappearingUI)
             {
@@ -143,10 +143,10 @@ namespace TPSShooter
             }
 
             // Places the player 1.5 units above the vehicle's stand point.
-            transform.position = new Vector3(currentVechicleBehaviour.PlayerStand.position.x,
-                currentVechicleBehaviour.PlayerStand.position.y + 1.5f, currentVechicleBehaviour.PlayerStand.position.z);
+            transform.position = new Vector3(currentVehicleBehaviour.PlayerStand.position.x,
+                currentVehicleBehaviour.PlayerStand.position.y + 1.5f, currentVehicleBehaviour.PlayerStand.position.z);
             transform.rotation = Quaternion.Euler(0,
-                currentVechicleBehaviour.PlayerStand.eulerAngles.y, 0);
+                currentVehicleBehaviour.PlayerStand.eulerAngles.y, 0);
 
             if (_hideSkinWhileDriving)
             {
@@ -162,8 +162,8 @@ namespace TPSShooter
         /// </summary>
         private void UpdatePlayerPositionInCar()
         {
-            transform.position = currentVechicleBehaviour.PlayerSit.position;
-            transform.rotation = currentVechicleBehaviour.PlayerSit.rotation;
+            transform.position = currentVehicleBehaviour.PlayerSit.position;
+            transform.rotation = currentVehicleBehaviour.PlayerSit.rotation;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace TPSShooter
         private Camera _mainCamera;
         private bool _isScopeActivated;
         private Vector3 _startPivotLocalPosition;
-        private Vector3 _startCamContainterLocalPosition;
+        private Vector3 _startCamContainerLocalPosition;
         private bool _playerWasSitInCar;
         /// <summary>
         /// Accumulated yaw and pitch targets. Input and recoil both change them.
@@ -72,7 +72,7 @@ namespace TPSShooter
 
             _playerBehaviour = GameObject.FindWithTag("Player").GetComponent<PlayerBehaviour>();
 
-            _playerBehaviour.OnScopeActivatedEvent += OnScopeActived;
+            _playerBehaviour.OnScopeActivatedEvent += OnScopeActivated;
             _playerBehaviour.OnScopeDisactivatedEvent += OnScopeDisactivated;
 
             _playerBehaviour.OnStandEvent += PlayerStand;
@@ -87,7 +87,7 @@ namespace TPSShooter
             _startPivotLocalPosition = _pivot.localPosition;
             // The container's starting offset sets the normal camera distance used by CheckWall
             // and the scope reset.
-            _startCamContainterLocalPosition = _cameraContainer.localPosition;
+            _startCamContainerLocalPosition = _cameraContainer.localPosition;
             _mainCamera = _cameraTransform.GetComponent<Camera>();
         }
 
@@ -272,7 +272,7 @@ namespace TPSShooter
 
             Vector3 start = _pivot.position;
             Vector3 dir = _cameraContainer.position - start;
-            float dist = Mathf.Abs(_startCamContainterLocalPosition.z);
+            float dist = Mathf.Abs(_startCamContainerLocalPosition.z);
 
             if (Physics.SphereCast(start, 0.1f, dir, out hit, dist, (int) wallLayers))
             {
@@ -284,7 +284,7 @@ namespace TPSShooter
             {
                 // At 60 fps, deltaTime * 100 is about 1.67. Lerp clamps that to 1, so the camera
                 // returns to its default offset in one frame.
-                Vector3 localPos = Vector3.Lerp(_cameraContainer.localPosition, _startCamContainterLocalPosition,
+                Vector3 localPos = Vector3.Lerp(_cameraContainer.localPosition, _startCamContainerLocalPosition,
                     Time.deltaTime * 100);
                 _cameraContainer.localPosition = localPos;
             }
@@ -394,7 +394,7 @@ namespace TPSShooter
         /// Weapons without a scope leave the camera as it is. The rotation snaps at once, and only
         /// the position is eased.
         /// </summary>
-        private void OnScopeActived()
+        private void OnScopeActivated()
         {
             if (_playerBehaviour.CurrentWeaponBehaviour.ScopeSettings.IsScopeAvailable)
             {
@@ -434,7 +434,7 @@ namespace TPSShooter
             if (_playerBehaviour.CurrentWeaponBehaviour.ScopeSettings.IsScopeAvailable)
             {
                 _isScopeActivated = false;
-                _cameraContainer.transform.localPosition = _startCamContainterLocalPosition;
+                _cameraContainer.transform.localPosition = _startCamContainerLocalPosition;
                 _cameraContainer.transform.localRotation = Quaternion.Euler(0, 0, 0);
             }
         }

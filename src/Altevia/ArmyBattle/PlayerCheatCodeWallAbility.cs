@@ -31,11 +31,11 @@ namespace Altevia.ArmyBattle
 
         private bool CheckNearbyCheatWalls()
         {
-            // && short-circuits, so HitOjbect is only touched once the tag matches; the wall must
+            // && short-circuits, so HitObject is only touched once the tag matches; the wall must
             // be strictly closer than 10 units and carry CheatCodeObject.
             if (_inputController.HitObjectTag.Equals("CheatCodeWall") &&
-                Vector3.Distance(transform.position, _inputController.HitOjbect.transform.position) < minCheatWallDistance &&
-                _inputController.HitOjbect.GetComponent<CheatCodeObject>()
+                Vector3.Distance(transform.position, _inputController.HitObject.transform.position) < minCheatWallDistance &&
+                _inputController.HitObject.GetComponent<CheatCodeObject>()
                )
             {
                 return true;
@@ -87,7 +87,7 @@ namespace Altevia.ArmyBattle
             // Unlike the detection check, only the tag is tested here, not the distance.
             if (_inputController.HitObjectTag.Equals("CheatCodeWall"))
             {
-                if (_inputController.HitOjbect.GetComponent<CheatCodeObject>().myCheatCodes.Contains(cheatCodeText))
+                if (_inputController.HitObject.GetComponent<CheatCodeObject>().myCheatCodes.Contains(cheatCodeText))
                 {
                     return true;
                 }
@@ -107,7 +107,7 @@ namespace Altevia.ArmyBattle
             // Acts on the currently hit wall; a hit object without the tag does nothing.
             if (_inputController.HitObjectTag.Equals("CheatCodeWall"))
             {
-                _inputController.HitOjbect.GetComponent<CheatCodeObject>().CheatCodeAccepted();
+                _inputController.HitObject.GetComponent<CheatCodeObject>().CheatCodeAccepted();
             }
         }
     }
