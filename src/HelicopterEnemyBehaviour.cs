@@ -68,11 +68,11 @@ public class HelicopterEnemyBehaviour : MonoBehaviour
         if (!LayerMask.LayerToName(gameObject.layer).Equals("EnemyBase")) Debug.LogError("EnemyBahaviour: GameObject has to be layered as EnemyBase.");
     }
 
-    public void SetUpTimes(int delay, int attackTime, int movetime)
+    public void SetUpTimes(int delay, int attackTime, int moveSpeed)
     {
         this.delayTime = delay;
         this.attackTime = attackTime;
-        this.movementSpeed = movetime;
+        this.movementSpeed = moveSpeed;
     }
 
     public void StartPatrol()
@@ -287,7 +287,7 @@ public class HelicopterEnemyBehaviour : MonoBehaviour
     {
         _visionSettings.visionPosition.LookAt(_playerGameObject.transform.position + new Vector3(0, 1, 0));
         if (Physics.Raycast(_visionSettings.visionPosition.position,
-            _visionSettings.visionPosition.forward, out RaycastHit hit, Mathf.Infinity, (int)_visionSettings.visionLayers))
+            _visionSettings.visionPosition.forward, out RaycastHit hit, Mathf.Infinity, _visionSettings.visionLayers))
         {
             if (hit.collider.gameObject.tag == _playerGameObject.tag || (hit.collider.gameObject.CompareTag("Car") 
                 && _playerBehaviour.IsDrivingCar))

@@ -142,8 +142,7 @@ public class HomeManager : MonoBehaviour
         // Stored sensitivity runs 10 to 40; slider value is (sens - 10) / maxSens, so the default
         // 20 gives 10/30, about 0.33.
         float sens = PlayerPrefs.GetFloat("sens", 20f);
-        float t = sens - 10f;
-        sensSlider.value = t / maxSens;
+        sensSlider.value = (sens - 10f) / maxSens;
 
         clientManager = FindObjectOfType<ClientManager>();
 
@@ -255,12 +254,12 @@ public class HomeManager : MonoBehaviour
         string[] data = dataLoaded.Split('=');
         if (data[0] == "myData" && data[1]!="")
         {
-            string[] s = data[1].Split('$');
+            string[] parts = data[1].Split('$');
             // Exactly three parts are required so cloudData[0..2] in UpdateProgressFromCloud are
             // always present.
-            if (s.Length == 3)
+            if (parts.Length == 3)
             {
-                cloudData = s;
+                cloudData = parts;
                 PanelSaveDataAvailable.SetActive(true);
             }
             else
@@ -351,8 +350,8 @@ public class HomeManager : MonoBehaviour
     public void OnSensChanged(float sensVal)
     {
         // Inverse of the mapping in Start: slider 0 gives 10, slider 1 gives 40.
-        float t = (sensVal * maxSens) + 10;
-        PlayerPrefs.SetFloat("sens", t);
+        float sens = (sensVal * maxSens) + 10;
+        PlayerPrefs.SetFloat("sens", sens);
     }
     public void OnVolumeChanged(float vol)
     {

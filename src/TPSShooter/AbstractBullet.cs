@@ -16,7 +16,7 @@ namespace TPSShooter
         [SerializeField] private LayerMask _layerMask;
 
         private float _shootTime;
-        private Vector3 _startingPosition, _startingAngle, _newPos;
+        private Vector3 _startingPosition, _startingDirection, _newPos;
         private bool _wasHit;
 
         protected Rigidbody _rigidbody;
@@ -39,7 +39,7 @@ namespace TPSShooter
 
             _shootTime = Time.time;
             _startingPosition = transform.position;
-            _startingAngle = transform.forward;
+            _startingDirection = transform.forward;
         }
 
         private void FixedUpdate()
@@ -50,7 +50,7 @@ namespace TPSShooter
                 // Position comes from elapsed time, not accumulated steps. For example, at speed
                 // 100, 0.5 s after firing the bullet is 50 units along the initial forward from
                 // the start point.
-                _newPos = _startingAngle * _startSpeed * timer + _startingPosition;
+                _newPos = _startingDirection * _startSpeed * timer + _startingPosition;
                 // Keeps transform.forward along the flight path; PlayerBullet uses it as the push
                 // direction on impact.
                 transform.LookAt(_newPos); // important
@@ -82,7 +82,7 @@ namespace TPSShooter
             // The ray covers exactly the segment this step would move, from the current position
             // to _newPos.
             float dist = Vector3.Distance(transform.position, _newPos);
-            if (Physics.Raycast(transform.position, _startingAngle, out hit, dist, _layerMask))
+            if (Physics.Raycast(transform.position, _startingDirection, out hit, dist, _layerMask))
             {
                 return true;
             }

@@ -170,7 +170,7 @@ namespace TPSShooter
         #endregion
         #region attack mode
         private float _shootingStrafeTime = 0.0f;
-        private float _timeLeft = 0.0f;
+        private float _strafeTimer = 0.0f;
         #endregion
         #region shooting system
         private Vector3 _previousFirePlayerPosition;
@@ -557,13 +557,13 @@ namespace TPSShooter
         }
         private void ShootingStrafe()
         {
-            _timeLeft += Time.deltaTime;
-            if (_timeLeft > _shootingStrafeTime)
+            _strafeTimer += Time.deltaTime;
+            if (_strafeTimer > _shootingStrafeTime)
             {
                 // Starts at 0, so the first call flips direction at once. After that the side
                 // changes every 0.5 to 1.2 seconds.
                 _shootingStrafeTime = Random.Range(0.5f, 1.2f);
-                _timeLeft = 0;
+                _strafeTimer = 0;
 
                 _canMoveLeft = !_canMoveLeft;
             }
@@ -628,9 +628,9 @@ namespace TPSShooter
                 _forward = LerpSpeed(_forward, 1, 5);
             }
         }
-        private float LerpSpeed(float curSpeed, float destSpeed, float time)
+        private float LerpSpeed(float curSpeed, float destSpeed, float rate)
         {
-            return Mathf.Lerp(curSpeed, destSpeed, Time.deltaTime * time);
+            return Mathf.Lerp(curSpeed, destSpeed, Time.deltaTime * rate);
         }
         private void LookAtPosition(Vector3 pos)
         {
@@ -684,9 +684,7 @@ namespace TPSShooter
         private bool PlayerVisionNotice()
         {
             float angle = Vector3.Angle((_playerGameObject.transform.position - transform.position), transform.forward);
-            float output_angle = Mathf.Abs(angle);
-
-            return (output_angle <= _fieldOfView ? true : false);
+            return Mathf.Abs(angle) <= _fieldOfView;
         }
         #endregion
     }

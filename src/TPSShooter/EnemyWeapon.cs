@@ -79,7 +79,7 @@ namespace TPSShooter
             _bulletPosition.LookAt(positionWhereToFire);
 
 
-            GameObject bullet = (GameObject)Instantiate(_bulletPrefab);
+            GameObject bullet = Instantiate(_bulletPrefab);
 
             bullet.transform.position = _bulletPosition.transform.position;
             bullet.transform.eulerAngles = _bulletPosition.transform.eulerAngles;

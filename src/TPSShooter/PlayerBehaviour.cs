@@ -559,11 +559,11 @@ namespace TPSShooter
             _characterControllerInitialCenter = _characterController.center;
 
             //set playerAbility
-            PlayerVehicleAbility _vehicleAbility = GetComponent<PlayerVehicleAbility>();
-            if (_vehicleAbility != null)
+            PlayerVehicleAbility vehicleAbility = GetComponent<PlayerVehicleAbility>();
+            if (vehicleAbility != null)
             {
-                _vehicleAbility.OnPlayerGetInCarEvent += GetInCar;
-                _vehicleAbility.OnPlayerGetOutCarEvent += GetOutCar;
+                vehicleAbility.OnPlayerGetInCarEvent += GetInCar;
+                vehicleAbility.OnPlayerGetOutCarEvent += GetOutCar;
             }
         }
 
@@ -1032,20 +1032,20 @@ namespace TPSShooter
         /// </summary>
         public void ChangeNextWeapon()
         {
-            int _indexOfUnlockedGuns = _currentUnlockedGunIndex + 1;
-            if (_indexOfUnlockedGuns < unlockedGunsInt.Length && !_isReloading)
+            int nextIndex = _currentUnlockedGunIndex + 1;
+            if (nextIndex < unlockedGunsInt.Length && !_isReloading)
             {
                 _currentUnlockedGunIndex += 1;
-                ChangeWeapon(unlockedGunsInt[_indexOfUnlockedGuns]);
+                ChangeWeapon(unlockedGunsInt[nextIndex]);
             }
         }
         public void ChangePrevWeapon()
         {
-            int _indexOfUnlockedGuns = _currentUnlockedGunIndex - 1;
-            if (_indexOfUnlockedGuns >= 0 && !_isReloading)
+            int previousIndex = _currentUnlockedGunIndex - 1;
+            if (previousIndex >= 0 && !_isReloading)
             {
                 _currentUnlockedGunIndex -= 1;
-                ChangeWeapon(unlockedGunsInt[_indexOfUnlockedGuns]);
+                ChangeWeapon(unlockedGunsInt[previousIndex]);
             }
         }
 
@@ -1158,8 +1158,8 @@ namespace TPSShooter
             // The spine faces the target first, then the fixed offset is added. The offset depends
             // on whether the scope is on.
             _ikSettings.Spine.LookAt(_ikSettings.LookAt);
-            Vector3 _ikSpineRotation = (_isScoping) ? _ikSettings.SpineRotationAiming : _ikSettings.SpineRotation;
-            _ikSettings.Spine.Rotate(_ikSpineRotation);
+            Vector3 spineRotation = (_isScoping) ? _ikSettings.SpineRotationAiming : _ikSettings.SpineRotation;
+            _ikSettings.Spine.Rotate(spineRotation);
         }
 
         /// <summary>
@@ -1304,11 +1304,11 @@ namespace TPSShooter
         /// Counts down using frame deltaTime and yields once per frame, then turns collision
         /// detection on.
         /// </summary>
-        private IEnumerator ActivateDetectionCollisions(float expiredTime)
+        private IEnumerator ActivateDetectionCollisions(float remainingTime)
         {
-            while (expiredTime > 0.0f)
+            while (remainingTime > 0.0f)
             {
-                expiredTime -= Time.deltaTime;
+                remainingTime -= Time.deltaTime;
                 yield return null;
             }
              _characterController.detectCollisions = true;
@@ -1359,18 +1359,18 @@ namespace TPSShooter
             // The cast starts one unit above the pivot and reaches half the capsule height
             // downward with the capsule radius.
             Vector3 spherecastOrigin = transform.position + transform.up;
-            RaycastHit ray;
+            RaycastHit hit;
             Vector3 direction = Vector3.down;
 
             float spherecastRadius = _characterController.radius;
             float spherecastProjection = _characterController.height /2;
 
             // Only colliders on GroundLayers count as ground.
-            if (Physics.SphereCast(spherecastOrigin, spherecastRadius, direction, out ray, spherecastProjection, _movementSettings.GroundLayers))
+            if (Physics.SphereCast(spherecastOrigin, spherecastRadius, direction, out hit, spherecastProjection, _movementSettings.GroundLayers))
             {
                 // A hit tagged "Sea" starts swimming and still counts as grounded. The swim sound
                 // plays only while forward input is positive.
-                if (ray.collider.tag == "Sea")
+                if (hit.collider.tag == "Sea")
                 {
                     if (!isSwimming)
                     {

@@ -33,19 +33,19 @@ namespace TPSShooter
 
         public void CreateHitMarkerObject(Transform bullet)
         {
-            Vector3 vector2 = bullet.GetComponent<EnemyBullet>().MasterOfBullet.position - transform.position;
+            Vector3 direction = bullet.GetComponent<EnemyBullet>().MasterOfBullet.position - transform.position;
 
             // Bearing of the shooter around the world Y axis, with 0 along +Z; height difference
             // is ignored. Example: a shooter straight ahead of a player with yaw 0 gives 0, one on
             // the +X side gives 90.
-            float atan = Mathf.Atan2(vector2.x, vector2.z) * Mathf.Rad2Deg;
-            float rotation = atan - 270 - transform.eulerAngles.y;
-            vector2.x = Mathf.Cos(rotation * Mathf.Deg2Rad) * -1;
-            vector2.y = Mathf.Sin(rotation * Mathf.Deg2Rad);
+            float bearing = Mathf.Atan2(direction.x, direction.z) * Mathf.Rad2Deg;
+            float rotation = bearing - 270 - transform.eulerAngles.y;
+            direction.x = Mathf.Cos(rotation * Mathf.Deg2Rad) * -1;
+            direction.y = Mathf.Sin(rotation * Mathf.Deg2Rad);
 
             GameObject hitMarkObject = Instantiate(_damageImgPrefab, _damageImgParent);
             hitMarkObject.transform.rotation =
-                Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(vector2.x, vector2.y) * -Mathf.Rad2Deg));
+                Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(direction.x, direction.y) * -Mathf.Rad2Deg));
 
             // Each marker lasts one second.
             Destroy(hitMarkObject, 1f);

@@ -274,7 +274,7 @@ namespace TPSShooter
             Vector3 dir = _cameraContainer.position - start;
             float dist = Mathf.Abs(_startCamContainerLocalPosition.z);
 
-            if (Physics.SphereCast(start, 0.1f, dir, out hit, dist, (int) wallLayers))
+            if (Physics.SphereCast(start, 0.1f, dir, out hit, dist, wallLayers))
             {
                 Vector3 normalizedDirection = dir.normalized;
                 Vector3 hitPos = start + normalizedDirection * hit.distance;

@@ -280,13 +280,9 @@ namespace Altevia.ArmyBattle
         // Update is called once per frame
         void Update()
         {
-            float timeLeft = 0.0f;
-
             // unscaledDeltaTime keeps the counter working while timeScale is 0 during the
             // tutorial. Example: 0.016 s per frame gives 62 FPS after truncation.
-            timeLeft = (int)(1.0f / Time.unscaledDeltaTime);
-
-            avgFrameRate = (int)(timeLeft);
+            avgFrameRate = (int)(1.0f / Time.unscaledDeltaTime);
 
             fpsCounter.text = avgFrameRate.ToString() + " FPS";
         }
@@ -407,7 +403,7 @@ namespace Altevia.ArmyBattle
         {
             // With no enemies this is 0f/0f, which is NaN, so the comparison is false and nothing
             // chases. Example: 10 enemies and a 30 percentage start the chase on the third death.
-            if ((((float)deadEnemies / (float)totalEnemies) * 100) >= currentLevelInfo.chasePlayerPercentage)            
+            if ((((float)deadEnemies / totalEnemies) * 100) >= currentLevelInfo.chasePlayerPercentage)            
             {
                 foreach (EnemyBehaviour item in myEnemies)
                 {
@@ -444,26 +440,26 @@ namespace Altevia.ArmyBattle
             int spawnX = 0;
             foreach (var item in currentLevelInfo.collectables)
             {
-                GameObject gg = null;
+                GameObject collectable = null;
 
                 if (item.collectableType == CollectableType.Health)
                 {
-                    gg = Instantiate(collectableHealthPrefab, collectableSpawns[spawnX].transform.position, Quaternion.identity);
+                    collectable = Instantiate(collectableHealthPrefab, collectableSpawns[spawnX].transform.position, Quaternion.identity);
                 }
 
                 if (item.collectableType == CollectableType.Ammo)
                 {
-                    gg = Instantiate(collectableAmmoPrefab, collectableSpawns[spawnX].transform.position, Quaternion.identity);
+                    collectable = Instantiate(collectableAmmoPrefab, collectableSpawns[spawnX].transform.position, Quaternion.identity);
                 }
 
                 if (item.collectableType == CollectableType.LargeAmmo)
                 {
-                    gg = Instantiate(collectableLargeAmmoPrefab, collectableSpawns[spawnX].transform.position, Quaternion.identity);
+                    collectable = Instantiate(collectableLargeAmmoPrefab, collectableSpawns[spawnX].transform.position, Quaternion.identity);
                 }
 
-                if (gg != null)
+                if (collectable != null)
                 {
-                    gg.transform.SetParent(collectableSpawnParent.transform);
+                    collectable.transform.SetParent(collectableSpawnParent.transform);
                     // Only advances when something was placed, so an unmatched type does not use
                     // up a spawn point.
                     spawnX++;
@@ -507,18 +503,18 @@ namespace Altevia.ArmyBattle
             // odds, the box turned upside down.
             foreach (int item in currentLevelInfo.levelExplosives)
             {
-                GameObject gg = null;
+                GameObject explosive;
 
                 if (UnityEngine.Random.Range(0, 2) == 0)
                 {
-                    gg = Instantiate(explosiveBarrelPrefab, explosiveSpawns[spawnX].transform.position, Quaternion.identity);
+                    explosive = Instantiate(explosiveBarrelPrefab, explosiveSpawns[spawnX].transform.position, Quaternion.identity);
                 }
                 else
                 {
-                    gg = Instantiate(explosiveBoxPrefab, explosiveSpawns[spawnX].transform.position, Quaternion.Euler(0, 0, 180));
+                    explosive = Instantiate(explosiveBoxPrefab, explosiveSpawns[spawnX].transform.position, Quaternion.Euler(0, 0, 180));
                 }
                 
-                gg.transform.SetParent(explosiveSpawnParent.transform);
+                explosive.transform.SetParent(explosiveSpawnParent.transform);
 
                 spawnX++;
             }
@@ -533,16 +529,14 @@ namespace Altevia.ArmyBattle
             int spawnX = 0;
             foreach (HelicopterData item in currentLevelInfo.helicopters)
             {
-                GameObject gg = null;
-
-                gg = Instantiate(helicopterPrefab, helicopterSpawns[spawnX].transform.position, Quaternion.identity);
+                GameObject helicopter = Instantiate(helicopterPrefab, helicopterSpawns[spawnX].transform.position, Quaternion.identity);
                 // startingSpawnIndex matches this helicopter's position in the sorted
                 // helicopterSpawns list.
-                gg.GetComponent<HelicopterEnemyBehaviour>().startingSpawnIndex = spawnX;
-                gg.GetComponent<HelicopterEnemyBehaviour>().helicopterSpawns = helicopterSpawns;
-                gg.GetComponent<HelicopterEnemyBehaviour>().SetUpTimes(item.delayTime, item.attackTime, item.movementSpeed);
+                helicopter.GetComponent<HelicopterEnemyBehaviour>().startingSpawnIndex = spawnX;
+                helicopter.GetComponent<HelicopterEnemyBehaviour>().helicopterSpawns = helicopterSpawns;
+                helicopter.GetComponent<HelicopterEnemyBehaviour>().SetUpTimes(item.delayTime, item.attackTime, item.movementSpeed);
 
-                myHelicopters.Add(gg);
+                myHelicopters.Add(helicopter);
 
                 spawnX++;
             }
