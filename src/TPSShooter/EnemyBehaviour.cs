@@ -675,7 +675,7 @@ namespace TPSShooter
         {
             // Strictly less than: a player exactly at the radius is not heard, and a radius of 0
             // disables hearing.
-            return _playerNoiseDetection > DistanceToPlayer() ? true : false;
+            return _playerNoiseDetection > DistanceToPlayer();
         }
         private float DistanceToPlayer()
         {
